@@ -484,6 +484,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             _endNodes.Clear();
             _generalNodes.Clear();
             _checkedNodes.Clear();
+            _aloneNodes.Clear();
             
             bool ok = true;
 
@@ -531,46 +532,48 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
                         node.CheckedNodeType = FlowNodeType.Alone;
                         _aloneNodes.Add(node);
                     }
-
-                    bool isBegin = false;
-                    bool isEnd = false;
-
-                    foreach (FlowNode preNode in node.PreNodes)
-                    {
-                        if (preNode.NodeType == FlowNodeType.Begin && preNode.CanSkip)
-                        {
-                            isBegin = true;
-                            break;
-                        }
-                    }
-                    foreach (FlowNode nextNode in node.NextNodes)
-                    {
-                        if (nextNode.NodeType == FlowNodeType.End && nextNode.CanSkip)
-                        {
-                            isEnd = true;
-                            break;
-                        }
-                    }
-
-                    if (isBegin && isEnd)
-                    {
-                        node.CheckedNodeType = FlowNodeType.Alone;
-                        _aloneNodes.Add(node);
-                    }
-                    else if (isBegin)
-                    {
-                        node.CheckedNodeType = FlowNodeType.Begin;
-                        _beginNodes.Add(node);
-                    }
-                    else if (isEnd)
-                    {
-                        node.CheckedNodeType = FlowNodeType.End;
-                        _endNodes.Add(node);
-                    }
                     else
                     {
-                        node.CheckedNodeType = FlowNodeType.General;
-                        _generalNodes.Add(node);
+                        bool isBegin = false;
+                        bool isEnd = false;
+
+                        foreach (FlowNode preNode in node.PreNodes)
+                        {
+                            if (preNode.NodeType == FlowNodeType.Begin && preNode.CanSkip)
+                            {
+                                isBegin = true;
+                                break;
+                            }
+                        }
+                        foreach (FlowNode nextNode in node.NextNodes)
+                        {
+                            if (nextNode.NodeType == FlowNodeType.End && nextNode.CanSkip)
+                            {
+                                isEnd = true;
+                                break;
+                            }
+                        }
+
+                        if (isBegin && isEnd)
+                        {
+                            node.CheckedNodeType = FlowNodeType.Alone;
+                            _aloneNodes.Add(node);
+                        }
+                        else if (isBegin)
+                        {
+                            node.CheckedNodeType = FlowNodeType.Begin;
+                            _beginNodes.Add(node);
+                        }
+                        else if (isEnd)
+                        {
+                            node.CheckedNodeType = FlowNodeType.End;
+                            _endNodes.Add(node);
+                        }
+                        else
+                        {
+                            node.CheckedNodeType = FlowNodeType.General;
+                            _generalNodes.Add(node);
+                        }
                     }
                 }
             }
@@ -762,7 +765,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         /// </summary>
         private NodeDoubleClickEventHandler GetNodeDoubleClickEventHandler()
         {
-            if (_flowBoxMode < FlowBoxMode.Design)
+            if (_flowBoxMode < FlowBoxMode.LimitEdit)
             {
                 return null;
             }
@@ -1545,6 +1548,17 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
                 case Keys.Down:
                     _itemManager.MoveSelectedItems(0, 1);
                     break;
+                // The context menu's shortcuts reach no key where the menu was never shown (as
+                // under Mono), so Delete and Ctrl+A are handled here as well.
+                case Keys.Delete:
+                    DeleteSelectedItem();
+                    return;
+                case Keys.A:
+                    if (e.Control)
+                    {
+                        SelectAllItem();
+                    }
+                    return;
                 default:
                     return;
             }
