@@ -133,11 +133,17 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
 
         #region 新增元素
 
+        /// <summary>
+        /// 新增默认位置和大小的节点。
+        /// </summary>
         public FlowNode NewNode()
         {
             return NewNode(Consts.NODE_BOUNDS_DEFAULT.Location);
         }
 
+        /// <summary>
+        /// 在指定位置新增默认大小的节点。
+        /// </summary>
         public FlowNode NewNode(Point location)
         {
             FlowNode node = new FlowNode(this);
@@ -147,11 +153,17 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             return node;
         }
 
+        /// <summary>
+        /// 新增默认位置的连线。
+        /// </summary>
         public FlowLine NewLine()
         {
             return NewLine(Consts.LINE_POINT_Begin_DEFAULT, Consts.LINE_POINT_END_DEFAULT);
         }
 
+        /// <summary>
+        /// 新增指定端点的自由连线。
+        /// </summary>
         public FlowLine NewLine(Point pointBegin, Point pointEnd)
         {
             FlowLine line = CreateLine();
@@ -227,6 +239,9 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
 
         #region 选择、删除、移动
 
+        /// <summary>
+        /// 清除所有选择。
+        /// </summary>
         public void ClearSelection()
         {
             foreach (FlowItem item in _items)
@@ -236,6 +251,9 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             _selectedItems.Clear();
         }
 
+        /// <summary>
+        /// 选择所有元素。
+        /// </summary>
         public void SelectAllItems()
         {
             foreach (FlowItem item in _items)
@@ -244,11 +262,17 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             }
         }
 
+        /// <summary>
+        /// 删除已选择的元素。
+        /// </summary>
         public void DeleteSelectedItems()
         {
             DeleteItems(new List<FlowItem>(_selectedItems));
         }
 
+        /// <summary>
+        /// 删除所有元素。
+        /// </summary>
         public void DeleteAllItems()
         {
             DeleteItems(new List<FlowItem>(_items));
@@ -516,6 +540,9 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
 
         #region 鼠标方法
 
+        /// <summary>
+        /// 鼠标按下：开始绘制、调整大小、改变连线端点、移动或框选。
+        /// </summary>
         public void MouseDown(MouseEventArgs e)
         {
             if (e.Button != MouseButtons.Left)
@@ -566,6 +593,9 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             RefreshItems();
         }
 
+        /// <summary>
+        /// 鼠标移动：继续按下时开始的操作。
+        /// </summary>
         public void MouseMove(MouseEventArgs e)
         {
             if (!_mouseDown)
@@ -612,6 +642,9 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             RefreshItems();
         }
 
+        /// <summary>
+        /// 鼠标释放：完成操作并重新绘制。
+        /// </summary>
         public void MouseUp(MouseEventArgs e)
         {
             if (e.Button != MouseButtons.Left || !_mouseDown)
