@@ -47,6 +47,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             _flowBox = flowBox;
             _canvasBox = canvasBox;
             _boxMode = flowBox.BoxMode;
+            // A drawing pending in a replaced manager ends with it.
+            _canvasBox.CanvasControl.Cursor = Cursors.Default;
         }
 
         /// <summary>
