@@ -18,7 +18,6 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
 
         #region Properties、Fields
 
-        private FlowBox _flowBox = null;
         private CanvasBox _canvasBox = null;
         private FlowBoxMode _boxMode = FlowBoxMode.Edit;
         private string _managerCode = Guid.NewGuid().ToString();
@@ -44,7 +43,6 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         /// </summary>
         public ItemManager(FlowBox flowBox, CanvasBox canvasBox)
         {
-            _flowBox = flowBox;
             _canvasBox = canvasBox;
             _boxMode = flowBox.BoxMode;
             // A drawing pending in a replaced manager ends with it.
