@@ -33,8 +33,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             this.GotFocus += new EventHandler(CanvasBox_GotFocus);
             flowCanvas.GotFocus += new EventHandler(CanvasBox_GotFocus);
             flowCanvas.MouseDown += new MouseEventHandler(CanvasBox_MouseDown);
-            // When the canvas is resized, the cached bitmap and graphics are dropped so the next
-            // access builds them at the new size.
+            // When the canvas is resized, the cached bitmap and graphics are disposed and dropped
+            // so the next access builds them at the new size.
             flowCanvas.SizeChanged += new EventHandler(flowCanvas_SizeChanged);
         }
 
@@ -109,6 +109,14 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
 
         private void flowCanvas_SizeChanged(object sender, EventArgs e)
         {
+            if (_canvasGraphics != null)
+            {
+                _canvasGraphics.Dispose();
+            }
+            if (_canvasImage != null)
+            {
+                _canvasImage.Dispose();
+            }
             _canvasImage = null;
             _canvasGraphics = null;
         }

@@ -47,10 +47,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
                     return null;
                 }
                 byte[] bytes = Convert.FromBase64String(value);
-                using (MemoryStream memoryStream = new MemoryStream(bytes))
-                {
-                    return Image.FromStream(memoryStream, true);
-                }
+                // The stream stays open for the picture's whole life, as GDI+ reads from it later.
+                return Image.FromStream(new MemoryStream(bytes), true);
             }
             catch
             {
@@ -59,25 +57,20 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             }
         }
 
+        /// <summary>
+        /// A picture that can't be encoded throws, so the save fails rather than losing it.
+        /// </summary>
         public static string ToXMLString(Image image)
         {
-            try
+            if (image == null)
             {
-                if (image == null)
-                {
-                    return null;
-                }
-                using (MemoryStream memoryStream = new MemoryStream())
-                {
-                    // Always stored as BMP, whatever the source format was.
-                    image.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Bmp);
-                    return Convert.ToBase64String(memoryStream.ToArray());
-                }
-            }
-            catch
-            {
-                // Any failure while saving gives null instead of an error.
                 return null;
+            }
+            using (MemoryStream memoryStream = new MemoryStream())
+            {
+                // Always stored as BMP, whatever the source format was.
+                image.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Bmp);
+                return Convert.ToBase64String(memoryStream.ToArray());
             }
         }
     }

@@ -74,7 +74,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             this.tsmiLeft,
             this.tsmiRight,
             this.tsmiHorizontalCenter});
-            this.contextMenuArrange.Name = "contextMenuOrder";
+            this.contextMenuArrange.Name = "contextMenuArrange";
             this.contextMenuArrange.OwnerItem = this.tsmiArrange;
             this.contextMenuArrange.RenderMode = System.Windows.Forms.ToolStripRenderMode.System;
             this.contextMenuArrange.ShowImageMargin = false;

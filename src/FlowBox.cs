@@ -1101,7 +1101,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
 
                 int skinStyle = Convert.ToInt32(nodeItem.Attributes.Item(1).InnerText);
                 
-                FlowNode node = new FlowNode(_itemManager, ItemType, Guid.NewGuid().ToString());
+                FlowNode node = new FlowNode(_itemManager, itemID, Guid.NewGuid().ToString());
 
                 node.NodeImageType = skinStyle;
 

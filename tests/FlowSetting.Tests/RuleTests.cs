@@ -255,8 +255,8 @@ namespace FlowSetting.Tests
         {
             string black = Color.Black.ToArgb().ToString();
             string xml = "<WorkFlow><arrNodeList>"
-                + "<node id=\"0\" skin=\"-1\">" + Values("开始", "宋体", 10, black, black, black, 40, 60, 100, 50) + Values(0, 0, 0, 0, 0, 0, 0, "甲") + "</node>"
-                + "<node id=\"1\" skin=\"-2\">" + Values("结束", "宋体", 10, black, black, black, 40, 60, 300, 50) + Values(0, 0, 0, 0, 0, 0, 0, "乙") + "</node>"
+                + "<node type=\"7\" skin=\"-1\">" + Values("开始", "宋体", 10, black, black, black, 40, 60, 100, 50) + Values(0, 0, 0, 0, 0, 0, 0, "甲") + "</node>"
+                + "<node type=\"7\" skin=\"-2\">" + Values("结束", "宋体", 10, black, black, black, 40, 60, 300, 50) + Values(0, 0, 0, 0, 0, 0, 0, "乙") + "</node>"
                 + "</arrNodeList><arrLineList>"
                 + "<line id=\"0\" flat=\"1\">" + Values(160, 70, 300, 70, 0, 0, 0, 0, 0, 0, 1, 2, 1, 2, black, "连线") + "</line>"
                 + "<line id=\"0\" flat=\"0\">" + Values(10, 10, 330, 50, 0, "null", 1, 0, 0, 1, black, "旧线") + "</line>"
@@ -288,6 +288,7 @@ namespace FlowSetting.Tests
                 Assert.Equal(AnchorKind.Top, old.AnchorEnd);
                 Assert.Equal("旧线", old.Name);
 
+                Assert.Equal(4, host.Box.Items.Select(item => item.ItemID).Distinct().Count());
                 int highest = host.Box.Items.Max(item => item.ItemID);
                 Assert.True(host.Box.NewNode().ItemID > highest);
             }
