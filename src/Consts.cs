@@ -37,7 +37,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         //For line
         public static readonly Color LINE_COLOR_DEFAULT = Color.Black;
         //line Points
-        public static readonly Point LINE_POINT_Begin_DEFAULT = new Point(10, 10);
+        public static readonly Point LINE_POINT_BEGIN_DEFAULT = new Point(10, 10);
         public static readonly Point LINE_POINT_END_DEFAULT = new Point(50, 50);
 
         public const int LINE_WIDTH_DEFAULT = 1;

@@ -158,7 +158,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         /// </summary>
         public FlowLine NewLine()
         {
-            return NewLine(Consts.LINE_POINT_Begin_DEFAULT, Consts.LINE_POINT_END_DEFAULT);
+            return NewLine(Consts.LINE_POINT_BEGIN_DEFAULT, Consts.LINE_POINT_END_DEFAULT);
         }
 
         /// <summary>
@@ -792,8 +792,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             {
                 if (point == _mouseDownPoint)
                 {
-                    point.Offset(Consts.LINE_POINT_END_DEFAULT.X - Consts.LINE_POINT_Begin_DEFAULT.X,
-                        Consts.LINE_POINT_END_DEFAULT.Y - Consts.LINE_POINT_Begin_DEFAULT.Y);
+                    point.Offset(Consts.LINE_POINT_END_DEFAULT.X - Consts.LINE_POINT_BEGIN_DEFAULT.X,
+                        Consts.LINE_POINT_END_DEFAULT.Y - Consts.LINE_POINT_BEGIN_DEFAULT.Y);
                 }
                 SetLinePoint(line, LinePointKind.Begin, _mouseDownPoint);
                 SetLinePoint(line, LinePointKind.End, point);
