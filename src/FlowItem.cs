@@ -24,13 +24,13 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         /// ItemCode is read-only from outside. A new item gets a fresh Guid, and a restored item
         /// keeps the code passed to the constructor.
         /// </summary>
-        string _ItemCode = null;
+        string _itemCode = null;
         /// <summary>
         /// 全局唯一代码，不可操作存储持久化
         /// </summary>
         public string ItemCode
         {
-            get { return _ItemCode; }
+            get { return _itemCode; }
         }
 
         int _id = 0;
@@ -159,18 +159,18 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         {
             _itemManager = manager;
             _itemID = _itemManager.NewItemID;
-            _ItemCode = Guid.NewGuid().ToString();
+            _itemCode = Guid.NewGuid().ToString();
         }
 
         /// <summary>
         /// No new ID is drawn here, so the caller must make sure the given itemID does not clash
         /// with IDs the manager hands out.
         /// </summary>
-        internal FlowItem(ItemManager manager, int itemID, string onlyCode)
+        internal FlowItem(ItemManager manager, int itemID, string itemCode)
         {
             this._itemManager = manager;
             this._itemID = itemID;
-            this._ItemCode = onlyCode;
+            this._itemCode = itemCode;
         }
     }
 }

@@ -12,8 +12,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         {
         }
 
-        internal FlowItemEx(ItemManager manager, int itemID, string onlyCode)
-            : base(manager, itemID, onlyCode)
+        internal FlowItemEx(ItemManager manager, int itemID, string itemCode)
+            : base(manager, itemID, itemCode)
         {
         }
     }

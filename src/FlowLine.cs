@@ -17,8 +17,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         /// Used when rebuilding a line with a known ID and code, so no new ID is drawn from the
         /// manager.
         /// </summary>
-        internal FlowLine(ItemManager manager, int itemID, string onlyCode)
-            : base(manager, itemID, onlyCode)
+        internal FlowLine(ItemManager manager, int itemID, string itemCode)
+            : base(manager, itemID, itemCode)
         {
             ShowName = false;
             this.Name = "连线" + ItemID.ToString();

@@ -366,8 +366,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         /// Restoring a node with a known ID and code marks it Unchanged, since it is taken to exist
         /// already.
         /// </summary>
-        internal FlowNode(ItemManager manager, int itemID, string onlyCode)
-            : base(manager, itemID, onlyCode)
+        internal FlowNode(ItemManager manager, int itemID, string itemCode)
+            : base(manager, itemID, itemCode)
         {
             ShowName = true;
             this.Name = "节点" + ItemID.ToString();

@@ -13,8 +13,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             
         }
 
-        internal FlowPolyline(ItemManager manager, int itemID, string onlyCode)
-            : base(manager, itemID, onlyCode)
+        internal FlowPolyline(ItemManager manager, int itemID, string itemCode)
+            : base(manager, itemID, itemCode)
         {
             
         }
