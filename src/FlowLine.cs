@@ -56,7 +56,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             set { _lineColor = value; }
         }
 
-        private int _lineWidth = 1;
+        private int _lineWidth = Consts.LINE_WIDTH_DEFAULT;
         /// <summary>
         /// 线条的粗细
         /// </summary>
@@ -123,8 +123,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         public override Rectangle[] GetSelectedStyle()
         {
             //2个端点
-            int width = 6;
-            int pointSize = 3;
+            int width = Consts.SELECTEDSTYLE_WIDTH;
+            int pointSize = Consts.SELECTEDSTYLE_WIDTH_HALF;
 
             Rectangle[] rects = new Rectangle[2];
             rects[0] = new Rectangle(PointBegin.X - pointSize, PointBegin.Y - pointSize, width, width);

@@ -126,7 +126,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             set { _nodeImage = value; }
         }
 
-        private int _borderWidth = 0;
+        private int _borderWidth = Consts.NODE_BORDERWIDTH_DEFAULT;
         /// <summary>
         /// 节点边框的粗细
         /// </summary>
@@ -381,8 +381,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         public override Rectangle[] GetSelectedStyle()
         {
             //8个锚点
-            int width = 6;
-            int pointSize = 3;
+            int width = Consts.SELECTEDSTYLE_WIDTH;
+            int pointSize = Consts.SELECTEDSTYLE_WIDTH_HALF;
 
             Rectangle[] rects = new Rectangle[8];
             rects[0] = new Rectangle(Left - pointSize, Top - pointSize, width, width);
@@ -405,8 +405,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
         public Rectangle[] GetAnchorRects()
         {
             //4个锚点
-            int width = 6;
-            int pointSize = 3;
+            int width = Consts.SELECTEDSTYLE_WIDTH;
+            int pointSize = Consts.SELECTEDSTYLE_WIDTH_HALF;
 
             Rectangle[] rects = new Rectangle[4];
             rects[0] = new Rectangle(Left + Width / 2 - pointSize, Top - pointSize, width, width);
