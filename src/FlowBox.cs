@@ -845,17 +845,17 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             xmlDoc.AppendChild(xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null));
 
             XmlNode boxState = xmlDoc.CreateElement("FlowSetting");
-            XmlAttribute Version = xmlDoc.CreateAttribute("Version");
-            Version.Value = "1.1";
-            boxState.Attributes.Append(Version);
+            XmlAttribute version = xmlDoc.CreateAttribute("Version");
+            version.Value = "1.1";
+            boxState.Attributes.Append(version);
             
-            XmlAttribute ManagerCode = xmlDoc.CreateAttribute("ManagerCode");
-            ManagerCode.Value = _itemManager.ManagerCode;
-            boxState.Attributes.Append(ManagerCode);
+            XmlAttribute managerCode = xmlDoc.CreateAttribute("ManagerCode");
+            managerCode.Value = _itemManager.ManagerCode;
+            boxState.Attributes.Append(managerCode);
 
-            XmlAttribute NewItemID = xmlDoc.CreateAttribute("NewItemID");
-            NewItemID.Value = _itemManager.GetNewItemID().ToString();
-            boxState.Attributes.Append(NewItemID);
+            XmlAttribute newItemID = xmlDoc.CreateAttribute("NewItemID");
+            newItemID.Value = _itemManager.GetNewItemID().ToString();
+            boxState.Attributes.Append(newItemID);
 
             XmlNode flowName = xmlDoc.CreateElement("FlowName");
             flowName.AppendChild(xmlDoc.CreateCDataSection(_flowName));
@@ -871,19 +871,19 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
                 XmlNode flowItem = xmlDoc.CreateElement("FlowItem");
 
                 //ItemID，用于表内关联。
-                XmlAttribute ItemID = xmlDoc.CreateAttribute("ItemID");
-                ItemID.Value = item.ItemID.ToString();
-                flowItem.Attributes.Append(ItemID);
+                XmlAttribute itemID = xmlDoc.CreateAttribute("ItemID");
+                itemID.Value = item.ItemID.ToString();
+                flowItem.Attributes.Append(itemID);
 
                 //ItemCode，用于表间关联。
-                XmlAttribute ItemCode = xmlDoc.CreateAttribute("ItemCode");
-                ItemCode.Value = item.ItemCode;
-                flowItem.Attributes.Append(ItemCode);
+                XmlAttribute itemCode = xmlDoc.CreateAttribute("ItemCode");
+                itemCode.Value = item.ItemCode;
+                flowItem.Attributes.Append(itemCode);
 
                 //ItemType。
-                XmlAttribute ItemType = xmlDoc.CreateAttribute("ItemType");
-                ItemType.Value = item.GetType().Name;
-                flowItem.Attributes.Append(ItemType);
+                XmlAttribute itemType = xmlDoc.CreateAttribute("ItemType");
+                itemType.Value = item.GetType().Name;
+                flowItem.Attributes.Append(itemType);
 
                 //用户可存储的ID。
                 XmlNode id = xmlDoc.CreateElement("ID");
@@ -1097,7 +1097,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
 
                 XmlNodeList nodeChildItem = nodeItem.ChildNodes;
 
-                int ItemType = Convert.ToInt32(nodeItem.Attributes.Item(0).InnerText);
+                int itemType = Convert.ToInt32(nodeItem.Attributes.Item(0).InnerText);
 
                 int skinStyle = Convert.ToInt32(nodeItem.Attributes.Item(1).InnerText);
                 
@@ -1139,7 +1139,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
             {
                 XmlNodeList lineChildItem = lineItem.ChildNodes;
 
-                int ItemType = Convert.ToInt32(lineItem.Attributes.Item(0).InnerText);
+                int itemType = Convert.ToInt32(lineItem.Attributes.Item(0).InnerText);
 
                 int flat = Convert.ToInt32(lineItem.Attributes.Item(1).InnerText);
 
@@ -1405,8 +1405,8 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
                 return;
             }
 
-            bool canBind1 = false;
-            bool canBind2 = false;
+            bool canBindBegin = false;
+            bool canBindEnd = false;
             if (line.AnchorBegin != AnchorKind.None ||
                 line.AnchorEnd != AnchorKind.None)
             {
@@ -1423,7 +1423,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
                         string itemCode = line.NodeCodeBegin;
                         if (node.ItemCode == itemCode)
                         {
-                            canBind1 = true;
+                            canBindBegin = true;
                             line.NodeBegin = node;
                             node.OutLines.Add(line);
 
@@ -1450,7 +1450,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
                         string itemCode = line.NodeCodeEnd;
                         if (node.ItemCode == itemCode)
                         {
-                            canBind2 = true;
+                            canBindEnd = true;
                             line.NodeEnd = node;
                             node.InLines.Add(line);
 
@@ -1473,11 +1473,11 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
                     }
                 }
 
-                if (!canBind1)
+                if (!canBindBegin)
                 {
                     line.AnchorBegin = AnchorKind.None;
                 }
-                if (!canBind2)
+                if (!canBindEnd)
                 {
                     line.AnchorEnd = AnchorKind.None;
                 }
