@@ -234,7 +234,7 @@ namespace Brisalin.LANLEVO.Basics.FlowSetting
 
         /// <summary>
         /// The lists are created once and only exposed through getters, so callers edit them in
-        /// place; the null checks in the count properties never trigger with the shown code.
+        /// place; the null checks in the count properties never trigger.
         /// </summary>
         private List<FlowLine> _inLines = new List<FlowLine>();
         /// <summary>
